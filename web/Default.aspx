@@ -1,0 +1,14 @@
+<%@ Page Language="C#" %>
+<html>
+<head><title>vAjax example</title></head>
+<body>
+<form runat="server">
+    <vAjax:LoadControlButton ID="LoadHello" runat="server" Text="Load Hello" WebUserControlName="Hello" PlaceHolderID="ph1" />
+    <vAjax:LoadControlButton ID="LoadGreet" runat="server" Text="Load Greet" ButtonType="LinkButton" WebUserControlName="Greet" PlaceHolderID="ph2" />
+    <div id="ph1"></div>
+    <div id="ph2"></div>
+    <vAjax:LoadControlScript ID="GreetScript" runat="server" WebUserControlName="Greet" PlaceHolderID="ph3" ExteraParams="who=Ann&x='1'" />
+    <div id="ph3"></div>
+</form>
+</body>
+</html>
