@@ -73,8 +73,8 @@ namespace vAjax.Tests
         {
             string html = await Get("Default.aspx");
 
-            Assert.Contains("<input value=\"Load Hello\" class=\"\" type=\"button\" onclick=\"loadControl(&#39;Hello&#39;, &#39;ph1&#39;", html);
-            Assert.Contains("<a class=\"\" type=\"button\" href=\"#\" onclick=\"loadControl(&#39;Greet&#39;, &#39;ph2&#39;", html);
+            Assert.Contains("<input value=\"Load Hello\" class=\"\" type=\"button\" onclick=\"loadControl(&#39;Hello&#39;, &#39;ph1&#39;, &#39;who\\u003dBob&#39;);", html);
+            Assert.Contains("<a class=\"\" type=\"button\" href=\"#\" onclick=\"loadControl(&#39;Greet&#39;, &#39;ph2&#39;, &#39;&#39;);", html);
             Assert.Contains("loadControl('Greet', 'ph3', 'who\\u003dAnn\\u0026x\\u003d\\u00271\\u0027');", html);
         }
     }

@@ -1,9 +1,9 @@
 <%@ Page Language="C#" %>
 <html>
-<head><title>vAjax example</title></head>
+<head><title>vAjax example</title><script src="vAjax.js"></script></head>
 <body>
 <form runat="server">
-    <vAjax:LoadControlButton ID="LoadHello" runat="server" Text="Load Hello" WebUserControlName="Hello" PlaceHolderID="ph1" />
+    <vAjax:LoadControlButton ID="LoadHello" runat="server" Text="Load Hello" WebUserControlName="Hello" PlaceHolderID="ph1" ExteraParams="who=Bob" />
     <vAjax:LoadControlButton ID="LoadGreet" runat="server" Text="Load Greet" ButtonType="LinkButton" WebUserControlName="Greet" PlaceHolderID="ph2" />
     <div id="ph1"></div>
     <div id="ph2"></div>

@@ -65,7 +65,7 @@ namespace vAjax.UI
             writer.AddAttribute("class", this.CssClass);
             writer.AddAttribute("type", "button");
             writer.AddAttribute("href", "#");
-            writer.AddAttribute("onclick", "loadControl('" + JsEncode(WebUserControlName) + "', '" + JsEncode(PlaceHolderID) + "');");
+            writer.AddAttribute("onclick", "loadControl('" + JsEncode(WebUserControlName) + "', '" + JsEncode(PlaceHolderID) + "', '" + JsEncode(ExteraParams) + "');");
 
             writer.RenderBeginTag(HtmlTextWriterTag.A);
             writer.Write(this.Text);
@@ -81,7 +81,7 @@ namespace vAjax.UI
             writer.AddAttribute("value", this.Text);
             writer.AddAttribute("class", this.CssClass);
             writer.AddAttribute("type", "button");
-            writer.AddAttribute("onclick", "loadControl('" + JsEncode(WebUserControlName) + "', '" + JsEncode(PlaceHolderID) + "');");
+            writer.AddAttribute("onclick", "loadControl('" + JsEncode(WebUserControlName) + "', '" + JsEncode(PlaceHolderID) + "', '" + JsEncode(ExteraParams) + "');");
 
             writer.RenderBeginTag(HtmlTextWriterTag.Input);
             writer.RenderEndTag();
