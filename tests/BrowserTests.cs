@@ -17,6 +17,7 @@ namespace vAjax.Tests
                 "--disable-component-update", "--disable-sync", "--no-first-run");
             using var driver = new ChromeDriver(ChromeDriverService.CreateDefaultService("/usr/bin", "chromedriver"), options);
             var wait = new WebDriverWait(driver, TimeSpan.FromSeconds(20));
+            wait.IgnoreExceptionTypes(typeof(StaleElementReferenceException));
             Func<string, string, bool> shows = (id, text) => driver.FindElement(By.Id(id)).Text.Contains(text);
 
             driver.Navigate().GoToUrl(EndpointTests.Site + "Default.aspx");
