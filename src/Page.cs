@@ -83,6 +83,8 @@ namespace vAjax
 
             if (uc != null)
             {
+                this.SimulatePostBack(uc);
+
                 if (uc is vAjax.UI.UserControl)
                 {
                     ((vAjax.UI.UserControl)uc).IsPostBack = true;
@@ -90,8 +92,6 @@ namespace vAjax
                     
                 }
 
-                this.SimulatePostBack(uc);
-                
                 this.InvokeEvent(uc, ctrlId);
                 
                 this.RenderUserControl(uc, ucName, phId);

@@ -39,6 +39,7 @@ namespace vAjax.Tests
         {
             string html = await Post("mode", "1", "ucName", "Hello", "phId", "ph1", "ctrlId", "PostButton",
                 "Name", "Bob", "Agree", "on", "Color", "blue", "Secret", "s2");
+            Assert.Contains("Loaded, IsPostBack True, who , Name Bob", html);
             Assert.Contains("Name Bob, Agree True, Color blue, Secret s2, IsPostBack True", html);
             Assert.Contains("value=\"Bob\"", html);
 
@@ -75,6 +76,7 @@ namespace vAjax.Tests
 
             Assert.Contains("<input value=\"Load Hello\" class=\"\" type=\"button\" onclick=\"loadControl(&#39;Hello&#39;, &#39;ph1&#39;, &#39;who\\u003dBob&#39;);", html);
             Assert.Contains("<a class=\"\" type=\"button\" href=\"#\" onclick=\"loadControl(&#39;Greet&#39;, &#39;ph2&#39;, &#39;&#39;);", html);
+            Assert.DoesNotContain("Hidden load", html);
             Assert.Contains("loadControl('Greet', 'ph3', 'who\\u003dAnn\\u0026x\\u003d\\u00271\\u0027');", html);
         }
     }

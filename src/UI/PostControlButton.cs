@@ -43,6 +43,9 @@ namespace vAjax.UI
 
         public override void RenderControl(HtmlTextWriter writer)
         {
+            if (this.Visible == false)
+                return;
+
             switch (ButtonType)
             {
                 case ButtonTypes.Button:

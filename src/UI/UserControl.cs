@@ -10,7 +10,7 @@ namespace vAjax.UI
         public bool IsPostBack
         {
             get { return m_isPostBack; }
-            internal set { m_isPostBack = true; }
+            internal set { m_isPostBack = value; }
         }
 
         internal void InvokeOnLoad()

@@ -2,7 +2,7 @@
 <script runat="server">
     protected void Page_Load(object sender, EventArgs e)
     {
-        LoadLabel.Text = "Loaded, IsPostBack " + IsPostBack + ", who " + Request.Params["who"];
+        LoadLabel.Text = "Loaded, IsPostBack " + IsPostBack + ", who " + Request.Params["who"] + ", Name " + Name.Text;
     }
 
     protected void Post_Click(object sender, EventArgs e)
@@ -20,4 +20,5 @@
 <asp:HiddenField ID="Secret" runat="server" Value="s1" />
 <vAjax:PostControlButton ID="PostButton" runat="server" Text="Post" OnClick="Post_Click" />
 <vAjax:PostControlButton ID="PostLink" runat="server" Text="Post link" ButtonType="LinkButton" OnClick="Post_Click" />
+<vAjax:PostControlButton ID="HiddenPost" runat="server" Text="Hidden post" Visible="false" />
 <asp:Label ID="Result" runat="server" />
